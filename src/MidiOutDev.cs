@@ -44,7 +44,7 @@ namespace midioutput
         // https://learn.microsoft.com/en-us/previous-versions/dd798469(v=vs.85)
         [DllImport("winmm.dll")]
         private static extern uint midiOutOpen(
-            ref UInt32 handle,
+            ref IntPtr handle,
             UInt32 deviceID,
             MidiCallBack? proc,
             UInt32 instance,
@@ -53,14 +53,14 @@ namespace midioutput
         // https://learn.microsoft.com/en-us/previous-versions/dd798476(v=vs.85)
         [DllImport("winmm.dll")]
         private static extern uint midiOutShortMsg(
-            uint handle,
+            IntPtr handle,
             uint message);
 
         // https://learn.microsoft.com/en-us/previous-versions/dd798470(v=vs.85)
         [DllImport("winmm.dll")]
-        private static extern uint midiOutClose(uint handle);
+        private static extern uint midiOutClose(IntPtr handle);
 
-        private uint handle;
+        private IntPtr handle;
 
         public bool OpenDevice()
         {

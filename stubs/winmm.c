@@ -13,7 +13,9 @@ typedef struct {
 
 enum { MMSYSERR_NOERROR = 0, MMSYSERR_BADDEVICEID = 2, MMSYSERR_ALLOCATED = 4, MMSYSERR_INVALHANDLE = 5 };
 
-static unsigned int open_handle, next_handle, last_message;
+static unsigned int last_message;
+static char device; /* HMIDIOUT is pointer-sized: the handle is this device's address */
+static void *open_handle;
 
 unsigned int midiOutGetNumDevs(void) { return 1; }
 
@@ -25,15 +27,15 @@ unsigned int midiOutGetDevCaps(unsigned int id, MIDIOUTCAPS *caps, unsigned int 
     return MMSYSERR_NOERROR;
 }
 
-unsigned int midiOutOpen(unsigned int *handle, unsigned int id, void *proc, unsigned int instance, unsigned int flags)
+unsigned int midiOutOpen(void **handle, unsigned int id, void *proc, unsigned int instance, unsigned int flags)
 {
     if (id != 0) return MMSYSERR_BADDEVICEID;
     if (open_handle) return MMSYSERR_ALLOCATED;
-    *handle = open_handle = ++next_handle;
+    *handle = open_handle = &device;
     return MMSYSERR_NOERROR;
 }
 
-unsigned int midiOutShortMsg(unsigned int handle, unsigned int message)
+unsigned int midiOutShortMsg(void *handle, unsigned int message)
 {
     if (!handle || handle != open_handle) return MMSYSERR_INVALHANDLE;
     printf("midiOutShortMsg 0x%08X\n", last_message = message);
@@ -41,7 +43,7 @@ unsigned int midiOutShortMsg(unsigned int handle, unsigned int message)
     return MMSYSERR_NOERROR;
 }
 
-unsigned int midiOutClose(unsigned int handle)
+unsigned int midiOutClose(void *handle)
 {
     if (!handle || handle != open_handle) return MMSYSERR_INVALHANDLE;
     open_handle = 0;
